@@ -37,5 +37,12 @@ namespace SingleInstanceExample
             // loop once the WPF app exits.
             return false;
         }
+
+        protected override void OnStartupNextInstance(Microsoft.VisualBasic.ApplicationServices.StartupNextInstanceEventArgs eventArgs)
+        {
+            // A second launch brings the running window forward.
+            base.OnStartupNextInstance(eventArgs);
+            Application.Activate();
+        }
     }
 }
