@@ -49,14 +49,15 @@ namespace System.Data.OleDb
         }
 
         /// <summary>
-        /// "DELETE * FROM" becomes "DELETE FROM"; a date literal, written in the current culture,
-        /// becomes the text form in which Microsoft.Data.Sqlite stores DateTime values.
+        /// "DELETE * FROM" becomes "DELETE FROM"; a date literal, which Jet reads month first
+        /// whatever the culture, becomes the text form in which Microsoft.Data.Sqlite stores
+        /// DateTime values.
         /// </summary>
         private static string ToSqlite(string jetSql)
         {
             string sql = Regex.Replace(jetSql ?? string.Empty, @"^\s*DELETE\s+\*\s+FROM", "DELETE FROM", RegexOptions.IgnoreCase);
             return Literal.Replace(sql, m => !m.Groups[1].Success ? m.Value
-                : "'" + DateTime.Parse(m.Groups[1].Value, CultureInfo.CurrentCulture).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'");
+                : "'" + DateTime.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'");
         }
     }
 

@@ -57,15 +57,20 @@ namespace StudyDeletion.Command
             var oldCommand = e.OldValue as ICommand;
             var newCommand = e.NewValue as ICommand;
 
-            // The handler is hooked only when the old value is null. Replacing one command with
-            // another adds nothing, and the first handler is never removed.
+            // One handler runs whatever command the property holds now; it is removed when the
+            // command is cleared.
             if (oldCommand != null)
-                return;
+                selector.SelectionChanged -= OnSelectionChanged;
 
             if (newCommand == null)
                 return;
 
-            selector.SelectionChanged += (o, a) => newCommand.Execute(a);
+            selector.SelectionChanged += OnSelectionChanged;
+        }
+
+        private static void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ((ICommand)((DependencyObject)sender).GetValue(BindProperty)).Execute(e);
         }
 
         public static void SetBind(DependencyObject d, ICommand command)

@@ -182,8 +182,8 @@ namespace StudyDeletion.Model
         }
 
         /// <summary>
-        /// Returns image rows for the given query; null columns make Convert throw, which ends the
-        /// read and returns the rows added before it.
+        /// Returns image rows for the given query; a null status column reads as 0, and a failed
+        /// query is thrown to the caller.
         /// </summary>
         internal List<SelectedStudyOutputInfo> GetImageInfoLID(string sqlQuery)
         {
@@ -212,17 +212,14 @@ namespace StudyDeletion.Model
                     _studyInfo = new SelectedStudyOutputInfo();
 
                     _studyInfo.ExposeImageInfoLID = System.Convert.ToInt32(row["EXPOSE_IMAGE_INFO_LID"]);
-                    _studyInfo.MediaOutputStatus = System.Convert.ToInt32(row["MEDIA_OUTPUT_FLAG"]);
-                    _studyInfo.HostOutputStatus = System.Convert.ToInt32(row["HOST_OUTPUT_STATUS"]);
-                    _studyInfo.ImagerOutputStatus = System.Convert.ToInt32(row["IMAGER_OUTPUT_STATUS"]);
+                    _studyInfo.MediaOutputStatus = row["MEDIA_OUTPUT_FLAG"] == System.DBNull.Value ? 0 : System.Convert.ToInt32(row["MEDIA_OUTPUT_FLAG"]);
+                    _studyInfo.HostOutputStatus = row["HOST_OUTPUT_STATUS"] == System.DBNull.Value ? 0 : System.Convert.ToInt32(row["HOST_OUTPUT_STATUS"]);
+                    _studyInfo.ImagerOutputStatus = row["IMAGER_OUTPUT_STATUS"] == System.DBNull.Value ? 0 : System.Convert.ToInt32(row["IMAGER_OUTPUT_STATUS"]);
 
                     SelectStudyInfoList.Add(_studyInfo);
                 }
 
                _selectImageInfoReader.Dispose();
-            }
-            catch (System.Exception)
-            {
             }
             finally
             {
@@ -233,8 +230,7 @@ namespace StudyDeletion.Model
         }
 
         /// <summary>
-        /// Runs a non-query statement; failures are swallowed, so callers get no sign whether
-        /// anything was deleted.
+        /// Runs a non-query statement; a failure is thrown to the caller.
         /// </summary>
         internal void DeleteOperation(string sqlQuery)
         {
@@ -243,9 +239,6 @@ namespace StudyDeletion.Model
                 OpenDBConnection();
                 LocalDBCommand.CommandText = sqlQuery;
                 LocalDBCommand.ExecuteNonQuery();
-            }
-            catch (System.Exception)
-            { 
             }
             finally
             {

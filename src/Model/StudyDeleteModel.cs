@@ -8,6 +8,7 @@ using StudyDeletion.View;
 using StudyDeletion.ViewModel;
 using StudyDeletion.Model;
 using System.Collections.ObjectModel;
+using System.Globalization;
 
 namespace StudyDeletion.Model
 {
@@ -235,7 +236,7 @@ namespace StudyDeletion.Model
             string StudyDeleteFile = _applicationRootPath + @"\Config\System\Platform\System\Language\" + locale + @"\StudyDeletionDomainExtender.xml";
             FileStream fs1 = null;
             XmlSerializer serializer = null;
-            fs1 = new FileStream(StudyDeleteFile, FileMode.Open);
+            fs1 = new FileStream(StudyDeleteFile, FileMode.Open, FileAccess.Read);
             serializer = new XmlSerializer(typeof(LocalizeDictionary));
             localeDictionary = (LocalizeDictionary)serializer.Deserialize(fs1);
             fs1.Close();
@@ -324,15 +325,16 @@ namespace StudyDeletion.Model
            string query = string.Empty;
             if (Role != "User")
             {
-                // Both dates are placed between # delimiters in the SQL. The caller only runs this
-                // when both are non-null; with a null date the condition would be incomplete.
+                // Both dates are placed between # delimiters in the SQL, month first as Jet reads
+                // them, whatever the culture. The caller only runs this when both are non-null;
+                // with a null date the condition would be incomplete.
                 _startDate = _studyDeleteViewModel.StartDate.DateString;
                 _endDate = _studyDeleteViewModel.EndDate.DateString;
 
                 query = "Select STUDY_ID, PERFORMED_PS_LID, PPS_START_DATE, PATIENT_ID, PATIENT_NAME_SINGLE, PATIENT_NAME_IDEO, PATIENT_NAME_PHONO, ";
                 query = query + " STUDY_DATE, STUDY_TIME, ACCESSION_NO, IMAGE_COUNT, HOST_OUTPUT_STATUS, MEDIA_OUTPUT_STATUS " +
-                    " FROM PERFORMED_PROCEDURE_STEP_TBL WHERE STUDY_INSTANCE_UID IS NOT NULL AND ( STUDY_DATE >= #" + _startDate + "# AND " +
-                    " STUDY_DATE <= #" + _endDate + "# ) ";
+                    " FROM PERFORMED_PROCEDURE_STEP_TBL WHERE STUDY_INSTANCE_UID IS NOT NULL AND ( STUDY_DATE >= #" + string.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy HH:mm:ss}", _startDate) + "# AND " +
+                    " STUDY_DATE <= #" + string.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy HH:mm:ss}", _endDate) + "# ) ";
                 StudyListCollection = _dbAccessor.GetStudyList(query);
            }
         }
@@ -352,7 +354,8 @@ namespace StudyDeletion.Model
         /// </summary>
         private void InitializeStudyFiles()
         {
-            try{
+            // A failure ends the deletion here and reaches worker_RunWorkerCompleted as e.Error,
+            // so the study whose files could not all be deleted keeps its row.
             string query = string.Empty;
             foreach (Study study in SelectedStudy)
             {
@@ -384,9 +387,6 @@ namespace StudyDeletion.Model
                 }
                
             }
-            }
-            catch (Exception)
-            {}
          }
 
         /// <summary>
@@ -396,8 +396,6 @@ namespace StudyDeletion.Model
         /// <param name="imageLID">image Lid</param>
         private void DeleteStudyFiles(int imageLID)
         {
-            try
-            {
             if (Directory.Exists(imagePath))
             {
                 DirectoryInfo dir = new DirectoryInfo(imagePath);
@@ -451,9 +449,6 @@ namespace StudyDeletion.Model
                         dir1.Delete();
                 }
             }
-            }
-            catch (Exception)
-            { }
 
          }
 
@@ -475,9 +470,9 @@ namespace StudyDeletion.Model
                 // "1234.raw" matches image entry 1234.
                 arr = file.Name.Split('.'); 
                 intstring = arr.First();
-                // A name whose first part is not an integer makes Convert throw, which ends the
-                // whole scan for this image entry through the caller's catch.
-                if (imageLID.Equals(Convert.ToInt32(intstring)))
+                // A name whose first part is not an integer belongs to no image entry and is kept.
+                int fileLID;
+                if (int.TryParse(intstring, out fileLID) && imageLID.Equals(fileLID))
                 {
                     // Attributes are cleared first because File.Delete fails on read-only files.
                     File.SetAttributes(file.FullName, FileAttributes.Normal);
@@ -539,7 +534,7 @@ namespace StudyDeletion.Model
         public void worker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
             this.IsInProgress = false;
-            System.Windows.MessageBox.Show(_studyDeleteViewModel.StudyDeletionCompletedMessage, _studyDeleteViewModel.MessageBoxTitle);
+            System.Windows.MessageBox.Show(e.Error == null ? _studyDeleteViewModel.StudyDeletionCompletedMessage : _studyDeleteViewModel.StudyAbortedMessage, _studyDeleteViewModel.MessageBoxTitle);
             _studyDeleteViewModel.EnableControls("Current");
 
             //Reset progress bar.
@@ -569,8 +564,9 @@ namespace StudyDeletion.Model
         /// </summary>
         public void Reset()
         {
-            // This resets the model's own value, not the view model's ProgressBarValue that the
-            // deletion steps increment.
+            // This resets the model's own value; its notification carries it through
+            // ModelPropertyChanged into the view model's ProgressBarValue that the deletion steps
+            // increment.
             this.ProgressBarValue = this.Min;
         }
 

@@ -52,13 +52,13 @@ namespace StudyDeletion.ViewModel
             set
             {
                 _inputDate = value;
-                // DateTime.Parse throws on text it cannot read, so an invalid entry throws here
-                // before CheckDates runs and before any change notification.
-                _dateString = DateTime.Parse(_inputDate);
+                // Text that is not a date, an empty box included, leaves no date entered.
+                DateTime date;
+                _dateString = DateTime.TryParse(_inputDate, out date) ? date : (DateTime?)null;
                 // CheckDates runs after the new date is stored, so the filter sees it.
                 _viewModel.CheckDates();
                 // The text is then rewritten as yyyy/MM/dd, so the view shows the date in that
-                // form whatever was typed.
+                // form whatever was typed, and an empty box when no date was read.
                 _inputDate = String.Format("{0:yyyy/MM/dd}", _dateString);
                 OnPropertyChanged("DateInput");
             }

@@ -341,9 +341,7 @@ namespace StudyDeletion.ViewModel
             set
             {
                 _studyList = value;
-                // The notified name differs from the property name, so a binding to StudyList is
-                // not refreshed by this setter.
-                OnPropertyChanged("ImageList");
+                OnPropertyChanged("StudyList");
             }
         }
 
@@ -356,9 +354,7 @@ namespace StudyDeletion.ViewModel
             set
             {
                 _studyListFontName = value;
-                // The notified name differs from the property name, so a binding to
-                // StudyListFontname is not refreshed.
-                OnPropertyChanged("ImageListFontname");
+                OnPropertyChanged("StudyListFontname");
             }
         }
 
@@ -371,9 +367,7 @@ namespace StudyDeletion.ViewModel
             set
             {
                 _studyListFontSize = value;
-                // The notified name differs from the property name, so a binding to
-                // StudyListFontsize is not refreshed.
-                OnPropertyChanged("ImageListFontsize");
+                OnPropertyChanged("StudyListFontsize");
             }
         }
 
@@ -386,9 +380,7 @@ namespace StudyDeletion.ViewModel
             set
             {
                 _studyListMaxNumber = value;
-                // The notified name differs from the property name, so a binding to
-                // StudyListMaxnumber is not refreshed.
-                OnPropertyChanged("ImageListMaxnumber");
+                OnPropertyChanged("StudyListMaxnumber");
             }
         }
 
@@ -591,9 +583,7 @@ namespace StudyDeletion.ViewModel
             set
             {
                 _studyDeletionConfirmationMessage = value;
-                // The notified name differs from the property name, so a binding to
-                // StudyDeletionConfirmationMessage is not refreshed.
-                OnPropertyChanged("StudyConfirmationMessage");
+                OnPropertyChanged("StudyDeletionConfirmationMessage");
             }
         }
 

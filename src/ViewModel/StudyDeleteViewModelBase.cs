@@ -35,9 +35,10 @@ namespace StudyDeletion.ViewModel
         /// </summary>
         protected virtual void OnPropertyChanged(string propertyName)
         {
-            // Verify the property name and check the name.
+            // Verify the property name and check the name. An empty or null name stands for
+            // every property and is passed on as it is.
 
-            if (!VerifyPropertyName(propertyName))
+            if (!string.IsNullOrEmpty(propertyName) && !VerifyPropertyName(propertyName))
             {
                 return;
             }

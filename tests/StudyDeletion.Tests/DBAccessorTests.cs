@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
@@ -92,13 +93,23 @@ namespace StudyDeletion.Tests
             DateTime? _startDate = new DateTime(2026, 2, 1);
             DateTime? _endDate = new DateTime(2026, 2, 15);
 
-            // StudyDeleteModel.PopulateImagesWithFilter
-            string query = "Select STUDY_ID, PERFORMED_PS_LID, PPS_START_DATE, PATIENT_ID, PATIENT_NAME_SINGLE, PATIENT_NAME_IDEO, PATIENT_NAME_PHONO, ";
-            query = query + " STUDY_DATE, STUDY_TIME, ACCESSION_NO, IMAGE_COUNT, HOST_OUTPUT_STATUS, MEDIA_OUTPUT_STATUS " +
-                " FROM PERFORMED_PROCEDURE_STEP_TBL WHERE STUDY_INSTANCE_UID IS NOT NULL AND ( STUDY_DATE >= #" + _startDate + "# AND " +
-                " STUDY_DATE <= #" + _endDate + "# ) ";
+            // Jet reads a date literal month first, whatever the culture of the machine.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+            try
+            {
+                // StudyDeleteModel.PopulateImagesWithFilter
+                string query = "Select STUDY_ID, PERFORMED_PS_LID, PPS_START_DATE, PATIENT_ID, PATIENT_NAME_SINGLE, PATIENT_NAME_IDEO, PATIENT_NAME_PHONO, ";
+                query = query + " STUDY_DATE, STUDY_TIME, ACCESSION_NO, IMAGE_COUNT, HOST_OUTPUT_STATUS, MEDIA_OUTPUT_STATUS " +
+                    " FROM PERFORMED_PROCEDURE_STEP_TBL WHERE STUDY_INSTANCE_UID IS NOT NULL AND ( STUDY_DATE >= #" + string.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy HH:mm:ss}", _startDate) + "# AND " +
+                    " STUDY_DATE <= #" + string.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy HH:mm:ss}", _endDate) + "# ) ";
 
-            Assert.Equal(new[] { "S2", "S3" }, ListedIds(query));
+                Assert.Equal(new[] { "S2", "S3" }, ListedIds(query));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -140,6 +151,25 @@ namespace StudyDeletion.Tests
         }
 
         [Fact]
+        public void Deletion_ReadsANullImageStatusAsZero_AndReportsAFailedQueryOrDelete()
+        {
+            AddStudy(1, "S1", "1.1", null);
+            Execute("INSERT INTO PERFORMED_CODE_SQ_TBL (PERFORMED_CODE_SQ_LID, PERFORMED_PS_LID) VALUES (10, 1)");
+            Execute("INSERT INTO EXPOSURE_KEY_TBL (EXPOSURE_KEY_LID, PERFORMED_CODE_SQ_LID) VALUES (100, 10)");
+            Execute("INSERT INTO EXPOSE_IMAGE_INFO_TBL (EXPOSE_IMAGE_INFO_LID, EXPOSURE_KEY_LID, MEDIA_OUTPUT_FLAG) VALUES (1001, 100, 1)");
+            Execute("INSERT INTO EXPOSE_IMAGE_INFO_TBL (EXPOSE_IMAGE_INFO_LID, EXPOSURE_KEY_LID) VALUES (1002, 100)");
+            string query = "SELECT EXPOSE_IMAGE_INFO_LID, MEDIA_OUTPUT_FLAG, HOST_OUTPUT_STATUS, IMAGER_OUTPUT_STATUS FROM EXPOSE_IMAGE_INFO_TBL WHERE EXPOSURE_KEY_LID = 100";
+
+            Assert.Equal(new[] { (1001, 1, 0, 0), (1002, 0, 0, 0) },
+                _dbAccessor.GetImageInfoLID(query).Select(i => (i.ExposeImageInfoLID, i.MediaOutputStatus, i.HostOutputStatus, i.ImagerOutputStatus)));
+            // A failure must reach the deletion, which then keeps the study's row.
+            Assert.ThrowsAny<Exception>(() => _dbAccessor.GetImageInfoLID(query.Replace("IMAGER_OUTPUT_STATUS", "IMAGER_STATUS")));
+            Assert.ThrowsAny<Exception>(() => _dbAccessor.DeleteOperation("DELETE * FROM PERFORMED_PROCEDURE_STEP WHERE STUDY_ID = 'S1'"));
+            Assert.Equal(ConnectionState.Closed, _dbAccessor.LocalDBConnection.State);
+            Assert.Equal(new[] { "S1" }, ListedIds(ListQuery));
+        }
+
+        [Fact]
         public void StudyList_QueryNamingAMissingColumn_GivesAnEmptyListAndClosesTheConnection()
         {
             AddStudy(1, "S1", "1.1", null);
@@ -178,6 +208,37 @@ namespace StudyDeletion.Tests
                 LocalizeInfo info = Assert.Single(dictionary.LocalizeList, i => i.Key == key);
                 Assert.False(string.IsNullOrEmpty(info.Value) || string.IsNullOrEmpty(info.FontName) || info.FontSize <= 0, key);
             }
+        }
+    }
+
+    /// <summary>
+    /// Change notifications of the view models' base class.
+    /// </summary>
+    public class StudyDeleteViewModelBaseTests
+    {
+        private class Notifier : StudyDeletion.ViewModel.StudyDeleteViewModelBase
+        {
+            public string Name { get; set; }
+
+            public void Raise(string propertyName)
+            {
+                OnPropertyChanged(propertyName);
+            }
+        }
+
+        [Fact]
+        public void OnPropertyChanged_PassesAPropertyAndTheRefreshOfAll_AndDropsAnUnknownName()
+        {
+            Notifier notifier = new Notifier();
+            List<string> raised = new List<string>();
+            notifier.PropertyChanged += (sender, e) => raised.Add(e.PropertyName);
+
+            foreach (string name in new[] { "Name", "Missing", "", null })
+            {
+                notifier.Raise(name);
+            }
+
+            Assert.Equal(new[] { "Name", "", null }, raised);
         }
     }
 }
