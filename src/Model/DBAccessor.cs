@@ -76,13 +76,13 @@ namespace StudyDeletion.Model
             {
                 // CloseConnection makes closing the reader also close the connection;
                 // CloseDBConnection still runs in finally for the error path.
-                OleDbDataReader _selectThumbnailListReader = LocalDBCommand.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
+                OleDbDataReader _selectStudyListReader = LocalDBCommand.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
 
                 // With no rows the table stays without columns, so the loop below does nothing and
                 // an empty list is returned.
-                if (_selectThumbnailListReader.HasRows)
+                if (_selectStudyListReader.HasRows)
                 {
-                    _selectStudyListTable.Load(_selectThumbnailListReader);
+                    _selectStudyListTable.Load(_selectStudyListReader);
                 }
 
                 Study _studyInfo;
@@ -167,7 +167,7 @@ namespace StudyDeletion.Model
                     _allStudyList.Add(_studyInfo);
                 }
 
-                _selectThumbnailListReader.Close();
+                _selectStudyListReader.Close();
             }
             catch (System.Exception)
             {
@@ -187,12 +187,12 @@ namespace StudyDeletion.Model
         /// </summary>
         internal List<SelectedStudyOutputInfo> GetImageInfoLID(string sqlQuery)
         {
-            System.Data.DataTable _seletImageInfoTable = new System.Data.DataTable();
+            System.Data.DataTable _selectImageInfoTable = new System.Data.DataTable();
            
             // A new list each call, so earlier results held by callers are not changed.
             SelectStudyInfoList = new List<SelectedStudyOutputInfo>();
 
-            _seletImageInfoTable.Locale = CultureInfo.InvariantCulture;
+            _selectImageInfoTable.Locale = CultureInfo.InvariantCulture;
 
             LocalDBCommand.CommandText = sqlQuery;
 
@@ -204,10 +204,10 @@ namespace StudyDeletion.Model
                 // CloseDBConnection in finally.
                 OleDbDataReader _selectImageInfoReader = LocalDBCommand.ExecuteReader();
 
-                _seletImageInfoTable.Load(_selectImageInfoReader);
+                _selectImageInfoTable.Load(_selectImageInfoReader);
                 SelectedStudyOutputInfo _studyInfo;
 
-                foreach (DataRow row in _seletImageInfoTable.Rows)
+                foreach (DataRow row in _selectImageInfoTable.Rows)
                 {
                     _studyInfo = new SelectedStudyOutputInfo();
 
