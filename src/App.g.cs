@@ -51,7 +51,7 @@ namespace StudyDeletion {
         protected override void OnStartup(System.Windows.StartupEventArgs e)
         {
             base.OnStartup(e);
-            StudyDeletion.Model.StudyDeleteModel model = new StudyDeletion.Model.StudyDeleteModel(role);
+            new StudyDeletion.Model.StudyDeleteModel(role);
         }
 
         //Added to Close the Application

@@ -26,8 +26,8 @@ namespace StudyDeletion.Command
                 return;
 
             // Each item is cast to T, so an item of any other type throws InvalidCastException.
-            var addedItems = param.AddedItems.Cast<object>().Select(item => (T)item).ToList();
-            var removedItems = param.RemovedItems.Cast<object>().Select(item => (T)item).ToList();
+            var addedItems = param.AddedItems.Cast<T>().ToList();
+            var removedItems = param.RemovedItems.Cast<T>().ToList();
 
             action(addedItems, removedItems);
         }

@@ -41,8 +41,7 @@ namespace StudyDeletion.Model
         string _absolutePath = string.Empty;
         LocalizeDictionary LocalizeinfoObj = null;
         /// <summary>
-        /// This value is not read by any code in this class; the progress range comes from the view
-        /// model's Min and Max.
+        /// Upper bound given to the view model's progress range.
         /// </summary>
         int _maxCount = 100;
         DBAccessor _dbAccessor = null;
@@ -176,7 +175,7 @@ namespace StudyDeletion.Model
             InitializeImagePath();
             _studyDeleteViewModel = new ViewModel.StudyDeleteViewModel(this, LocalizeinfoObj);
             _studyDeleteViewModel.Min = 0;
-            _studyDeleteViewModel.Max = 100;
+            _studyDeleteViewModel.Max = _maxCount;
             _studyDeleteView = new StudyDeleteView();
             _studyDeleteView.DataContext = _studyDeleteViewModel;
             _studyDeleteViewModel.EnableControls("Default");
